@@ -571,11 +571,11 @@ namespace ZENLANIX.Fleet.SnapChamber
 
             if (type >= 0 && type <= 3)
             {
-                return "https://apps.rd.rinfra.ricoh.com/" + userNameSub + "/" + accountId + "/" + SiteUserDir(type) + "/";
+                return Configuration.SiteUrl + userNameSub + "/" + accountId + "/" + SiteUserDir(type) + "/";
             }
             else
             {
-                return "https://apps.rd.rinfra.ricoh.com/" + userNameSub + "/" + accountId + "/";
+                return Configuration.SiteUrl + userNameSub + "/" + accountId + "/";
             }
 
         }

@@ -7,6 +7,7 @@ using System.Net;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Xml;
+using ZENLANIX.Fleet.Cimphony.Define;
 
 namespace ZENLANIX.Fleet.Cimphony
 {
@@ -325,7 +326,7 @@ namespace ZENLANIX.Fleet.Cimphony
                 getConstructionList.ConstructId = this.ConstructId;
                 getConstructionList.PostRequest();
                 getConstructionList.GetResponse();
-                if(getConstructionList.Status == StatusCodeEnum.NormalTermination)
+                if(getConstructionList.Status == StatusCode.Success)
                 {
                     construction = getConstructionList.ConstructionList[0];
                 }
@@ -558,7 +559,7 @@ namespace ZENLANIX.Fleet.Cimphony
 
                     registerBox.PostRequest();
                     registerBox.GetResponse();
-                    if (registerBox.Status == StatusCodeEnum.NormalTermination)
+                    if (registerBox.Status == StatusCode.Success)
                     {
                         boxParam.BoxId = registerBox.BoxId;
                         boxParam.BoxLinkId = GetBoxLinkId(constructId, boxParam.MenuId, registerBox.BoxId);
@@ -1341,7 +1342,7 @@ namespace ZENLANIX.Fleet.Cimphony
 
                     getBoxList.PostRequest();
                     getBoxList.GetResponse();
-                    if (getBoxList.Status == StatusCodeEnum.NormalTermination)
+                    if (getBoxList.Status == StatusCode.Success)
                     {
                         return getBoxList.BoxList;
                     }
@@ -1375,7 +1376,7 @@ namespace ZENLANIX.Fleet.Cimphony
 
                     getBoxList.PostRequest();
                     getBoxList.GetResponse();
-                    if (getBoxList.Status == StatusCodeEnum.NormalTermination)
+                    if (getBoxList.Status == StatusCode.Success)
                     {
                         return getBoxList.BoxList;
                     }
@@ -1408,7 +1409,7 @@ namespace ZENLANIX.Fleet.Cimphony
                     getBoxLinkList.LinkIdPrnt = linkId;
                     getBoxLinkList.PostRequest();
                     getBoxLinkList.GetResponse();
-                    if (getBoxLinkList.Status == StatusCodeEnum.NormalTermination)
+                    if (getBoxLinkList.Status == StatusCode.Success)
                     {
                         BoxList list = null;
                         for (int i = 0; i < getBoxLinkList.BoxLinkList.Count; i++)
@@ -1455,7 +1456,7 @@ namespace ZENLANIX.Fleet.Cimphony
 
                     getObjectFileList.PostRequest();
                     getObjectFileList.GetResponse();
-                    if (getObjectFileList.Status == StatusCodeEnum.NormalTermination)
+                    if (getObjectFileList.Status == StatusCode.Success)
                     {
                         return getObjectFileList.ObjectFileList;
                     }
@@ -1486,7 +1487,7 @@ namespace ZENLANIX.Fleet.Cimphony
                     getObjectFileInfo.FileId = objectFile.FileId;
                     getObjectFileInfo.PostRequest();
                     getObjectFileInfo.GetResponse();
-                    if (getObjectFileInfo.Status == StatusCodeEnum.NormalTermination)
+                    if (getObjectFileInfo.Status == StatusCode.Success)
                     {
                         objectFile = getObjectFileInfo.ObjectFile;
                     }
@@ -1709,7 +1710,7 @@ namespace ZENLANIX.Fleet.Cimphony
 
                     getBoxList.PostRequest();
                     getBoxList.GetResponse();
-                    if (getBoxList.Status == StatusCodeEnum.NormalTermination)
+                    if (getBoxList.Status == StatusCode.Success)
                     {
                         for (int i = 0; i < getBoxList.BoxList.Count; i++)
                         {

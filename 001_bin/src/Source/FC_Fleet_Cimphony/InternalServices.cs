@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.IO;
-using NetResponseXml.ServiceResult;
 using ZENLANIX.Fleet.Forms;
 
 namespace ZENLANIX.Fleet.Cimphony
@@ -24,7 +23,7 @@ namespace ZENLANIX.Fleet.Cimphony
 
             try
             {
-                using (var request = new NetResponseXml.GetAgreementCapacity())
+                using (var request = new GetAgreementCapacity())
                 {
                     request.PostRequest();
                     request.GetResponse();
@@ -64,7 +63,7 @@ namespace ZENLANIX.Fleet.Cimphony
         {
             try
             {
-                using (var request = new NetResponseXml.LockConstruction())
+                using (var request = new LockConstruction())
                 {
                     request.ConstructId = constructId;
                     request.PostRequest();
@@ -103,7 +102,7 @@ namespace ZENLANIX.Fleet.Cimphony
         {
             try
             {
-                using (var request = new NetResponseXml.UnLockConstruction())
+                using (var request = new UnLockConstruction())
                 {
                     request.ConstructId = constructId;
                     request.PostRequest();
@@ -143,7 +142,7 @@ namespace ZENLANIX.Fleet.Cimphony
         {
             try
             {
-                using (var request = new NetResponseXml.GetLockConstruction())
+                using (var request = new GetLockConstruction())
                 {
                     request.ConstructId = constructId;
                     request.PostRequest();

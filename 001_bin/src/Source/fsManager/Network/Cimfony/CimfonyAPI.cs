@@ -66,7 +66,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)Status.Undefined;
+            status = (int)StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -117,7 +117,7 @@ namespace ZENLANIX.Fleet.Cimphony
                         else if (reader.LocalName == TagStatus)
                         {
                             status = Read(reader, TagStatus, Status);
-                            if (status != (int)Status.OK)
+                            if (status != (int)StatusCode.Success)
                                 break;
                         }
                         else if (reader.LocalName == TagLinkId) linkIdPrnt = Read(reader, TagLinkId, linkIdPrnt);
@@ -183,7 +183,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)Status.Undefined;
+            status = (int)StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -252,7 +252,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)Status.Undefined;
+            status = (int)StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -300,7 +300,7 @@ namespace ZENLANIX.Fleet.Cimphony
                         else if (reader.LocalName == TagStatus)
                         {
                             status = Read(reader, TagStatus, Status);
-                            if (status != (int)Status.OK)
+                            if (status != (int)StatusCode.Success)
                                 break;
                         }
                         else if (reader.LocalName == TagBoxId)     boxId       = Read(reader, TagBoxId,      boxId);
@@ -381,7 +381,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)Status.Undefined;
+            status = (int)StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -432,7 +432,7 @@ namespace ZENLANIX.Fleet.Cimphony
                         else if (reader.LocalName == TagStatus)
                         {
                             status = Read(reader, TagStatus, Status);
-                            if (status != (int)Status.OK)
+                            if (status != (int)StatusCode.Success)
                                 break;
                         }
                         else if (reader.LocalName == TagLinkId) linkId = Read(reader, TagLinkId, linkId);
@@ -523,7 +523,7 @@ namespace ZENLANIX.Fleet.Cimphony
                             if ((reader.LocalName == TagStatus))
                             {
                                 status = Read(reader, TagStatus, Status);
-                                if (status != (int)Status.OK)
+                                if (status != (int)StatusCode.Success)
                                     break;
                                 continue;
                             }
@@ -616,7 +616,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)Status.Undefined;
+            status = (int)StatusCode.Application;
             ClearContents(true);
 
             //--- サービスにリクエスト送信
@@ -661,7 +661,7 @@ namespace ZENLANIX.Fleet.Cimphony
                             if ((reader.LocalName == TagStatus))
                             {
                                 status = Read(reader, TagStatus, Status);
-                                if (status != (int)Status.OK)
+                                if (status != (int)StatusCode.Success)
                                        break;
                                 continue;
                             }
@@ -783,7 +783,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)Status.Undefined;
+            status = (int)StatusCode.Application;
             ClearContents(true);
 
             //--- サービスにリクエスト送信
@@ -828,7 +828,7 @@ namespace ZENLANIX.Fleet.Cimphony
                             if ((reader.LocalName == TagStatus))
                             {
                                 status = Read(reader, TagStatus, Status);
-                                if (status != (int)Status.OK)
+                                if (status != (int)StatusCode.Success)
                                     break;
                                 continue;
                             }
@@ -881,7 +881,7 @@ namespace ZENLANIX.Fleet.Cimphony
                     gofl.BoxId = boxId;
                     gofl.PostRequest();
                     gofl.GetResponse();
-                    if (gofl.Status == (int)Status.OK)
+                    if (gofl.Status == (int)StatusCode.Success)
                         return gofl.ObjectFileList;
                 }
                 return null;
@@ -915,7 +915,7 @@ namespace ZENLANIX.Fleet.Cimphony
                     gbl.MenuId = menuId;
                     gbl.PostRequest();
                     gbl.GetResponse();
-                    if (gbl.Status == (int)Status.OK)
+                    if (gbl.Status == (int)StatusCode.Success)
                     {
                         // ボックスリストから項目数分処理
                         for (int i = 0; i < gbl.BoxList.Count; i++)
@@ -977,7 +977,7 @@ namespace ZENLANIX.Fleet.Cimphony
                     gbl.MenuId = menuId;
                     gbl.PostRequest();
                     gbl.GetResponse();
-                    if (gbl.Status == (int)Status.OK)
+                    if (gbl.Status == (int)StatusCode.Success)
                     {
                         // ボックスリストから項目数分処理
                         for (int i = 0; i < gbl.BoxList.Count; i++)
@@ -1080,7 +1080,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)Status.Undefined;
+            status = (int)StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -1127,7 +1127,7 @@ namespace ZENLANIX.Fleet.Cimphony
                         else if (reader.LocalName == TagStatus)
                         {
                             status = Read(reader, TagStatus, Status);
-                            if (status != (int)Status.OK)
+                            if (status != (int)StatusCode.Success)
                                 break;
                         }
                         else if (reader.LocalName == TagIsLock)   isLock    = Read(reader, TagIsLock,   isLock);
@@ -1257,7 +1257,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)Status.Undefined;
+            status = (int)StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -1337,7 +1337,7 @@ namespace ZENLANIX.Fleet.Cimphony
                         else if (reader.LocalName == TagStatus)
                         {
                             status = Read(reader, TagStatus, Status);
-                            if (status != (int)Status.OK)
+                            if (status != (int)StatusCode.Success)
                                 break;
                         }
                         else if (reader.LocalName == TagBoxId)     boxId = Read(reader, TagBoxId, boxId);
@@ -1402,7 +1402,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)Status.Undefined;
+            status = (int)StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -1526,7 +1526,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)Status.Undefined;
+            status = (int)StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -1606,7 +1606,7 @@ namespace ZENLANIX.Fleet.Cimphony
                         else if (reader.LocalName == TagStatus)
                         {
                             status = Read(reader, TagStatus, Status);
-                            if (status != (int)Status.OK)
+                            if (status != (int)StatusCode.Success)
                                 break;
                         }
                         else if (reader.LocalName == TagConstructId) constructId = Read(reader, TagConstructId, constructId);
@@ -1691,7 +1691,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)Status.Undefined;
+            status = (int)StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -1763,7 +1763,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)Status.Undefined;
+            status = (int)StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -1798,7 +1798,7 @@ namespace ZENLANIX.Fleet.Cimphony
                         else if (reader.LocalName == TagStatus)
                         {
                             status = Read(reader, TagStatus, Status);
-                            if (status != (int)Status.OK)
+                            if (status != (int)StatusCode.Success)
                                 break;
                         }
                         else if (reader.LocalName == TagSystemUpdateDate) updateTime = Read(reader, TagSystemUpdateDate, updateTime);
@@ -1868,7 +1868,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)Status.Undefined;
+            status = (int)StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -1916,7 +1916,7 @@ namespace ZENLANIX.Fleet.Cimphony
                         else if (reader.LocalName == TagStatus)
                         {
                             status = Read(reader, TagStatus, Status);
-                            if (status != (int)Status.OK)
+                            if (status != (int)StatusCode.Success)
                                 break;
                         }
                         else if (reader.LocalName == TagFileId) fileId = Read(reader, TagFileId, fileId);
