@@ -1162,7 +1162,7 @@ namespace ZENLANIX.Fleet.Cimphony
                                 }
                                 //ページのXMLからリンクファイルGUID取得
                                 Dictionary<String, Guid> idMap = new Dictionary<String, Guid>();
-                                String idDataFile = String.Format(@"{0}\{1}\{2}", Path.Combine(DataPath, DirCadData), dataName, pageFolderName + ".xml");
+                                String idDataFile = String.Format(@"{0}\{1}\{2}", Path.Combine(DataPath, DirCadData), dataName, pageFolderName + ".Xml");
                                 Guid cameraBoxId = new Guid();
                                 this.Read_AsciiXml(idDataFile, idMap, ref cameraBoxId);
 
