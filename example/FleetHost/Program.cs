@@ -33,7 +33,7 @@ internal static unsafe class Program
 			Type type = parameters[i].ParameterType;
 			if (type == typeof(sbyte*))
 			{
-				values[i] = Pointer.Box((void*)Marshal.StringToHGlobalAnsi(args[next++]), type);
+				values[i] = Marshal.StringToHGlobalAnsi(args[next++]);
 			}
 			else if (type == typeof(sbyte**))
 			{
@@ -42,14 +42,14 @@ internal static unsafe class Program
 				{
 					Marshal.WriteIntPtr(names, n * IntPtr.Size, Marshal.AllocHGlobal(NameLength));
 				}
-				values[i] = Pointer.Box((void*)names, type);
+				values[i] = names;
 				outputs.Add(new KeyValuePair<ParameterInfo, IntPtr>(parameters[i], names));
 			}
 			else if (type.IsPointer)
 			{
 				IntPtr value = Marshal.AllocHGlobal(8);
 				Marshal.WriteInt64(value, 0);
-				values[i] = Pointer.Box((void*)value, type);
+				values[i] = value;
 				outputs.Add(new KeyValuePair<ParameterInfo, IntPtr>(parameters[i], value));
 			}
 			else
