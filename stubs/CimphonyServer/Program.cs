@@ -35,7 +35,7 @@ namespace CimphonyServer
     public class Server
     {
         // status codes of the service (StatusCode in Service.cs)
-        private const int Success = 0, Login = -100, Parameter = -101, Entry = -103, Assign = -104, PostFile = -105, Authority = -106, Capacity = -107;
+        private const int Success = 0, Login = -100, Entry = -103, Assign = -104, PostFile = -105, Authority = -106, Capacity = -107;
 
         private class Lock
         {
