@@ -132,6 +132,16 @@ namespace ZENLANIX.Fleet.Tests
         }
 
         [Fact]
+        public void Jobs_RefusedOrNoServer_ReturnFalse()
+        {
+            SignIn("wrong");
+            Assert.False(SnapChamberService.CreateUploadFolder(1));
+            Configuration.SiteUrl = string.Format("http://127.0.0.1:{0}/", Cimphony.FreePort());
+            Assert.False(SnapChamberService.CreateUploadFolder(1));
+            Assert.False(SnapChamberService.UploadFolder(1, "", Folder("photo.jpg")));
+        }
+
+        [Fact]
         public void UploadFolder_RenamesAnImageThatExists()
         {
             Assert.True(SnapChamberService.CreateUploadFolder(1));
@@ -172,6 +182,7 @@ namespace ZENLANIX.Fleet.Tests
             Assert.Equal(1, SnapChamberService.DownloadFile("Plus/input", "a.xml", target));
             Assert.Equal("<a/>", File.ReadAllText(Path.Combine(target, "a.xml")));
             Assert.Equal(-1, SnapChamberService.DownloadFile("Plus/input", "missing.xml", target));
+            Assert.Equal(0, SnapChamberService.DownloadFiles("Plus/input", new List<string> { "missing.xml" }, target));
             Assert.Equal(1, SnapChamberService.DownloadFiles("Plus/input", new List<string> { "a.xml", "b.xml" }, target + "\\"));
             Assert.Equal("<b/>", File.ReadAllText(Path.Combine(target, "b.xml")));
         }

@@ -133,7 +133,7 @@ namespace ZENLANIX.Fleet.SnapChamber
             }
             catch (WebException e)
             {
-                switch (((HttpWebResponse)e.Response).StatusCode)
+                switch ((e.Response as HttpWebResponse)?.StatusCode)
                 {
                     case HttpStatusCode.Forbidden:
                         return true;
@@ -160,13 +160,19 @@ namespace ZENLANIX.Fleet.SnapChamber
             req.Proxy = CreateWebProxy();
             req.Method = "MKCOL";
             // mkcolコマンドの実行
-            using (HttpWebResponse res = (HttpWebResponse)req.GetResponse())
+            try
             {
-                if (res.StatusCode == HttpStatusCode.Created || res.StatusCode == HttpStatusCode.OK)
+                using (HttpWebResponse res = (HttpWebResponse)req.GetResponse())
                 {
-                    // 作成成功
-                    return true;
+                    if (res.StatusCode == HttpStatusCode.Created || res.StatusCode == HttpStatusCode.OK)
+                    {
+                        // 作成成功
+                        return true;
+                    }
                 }
+            }
+            catch (WebException)
+            {
             }
             return false;
         }
@@ -587,22 +593,30 @@ namespace ZENLANIX.Fleet.SnapChamber
             req.Credentials = new NetworkCredential(username, password);
             req.Proxy = CreateWebProxy();
             req.Method = "PUT";
-            FileStream fs = new FileStream(srcfile, FileMode.Open);
+            FileStream fs = new FileStream(srcfile, FileMode.Open, FileAccess.Read);
             // 書き込みデータのサイズを設定する
             req.ContentLength = fs.Length;
             // データ書き込み
-            using (Stream reqStream = req.GetRequestStream())
+            try
             {
-                int bufferSize = 1024;
-                byte[] buffer = new byte[bufferSize];
-                int readSize = 0;
-                while ((readSize = fs.Read(buffer, 0, bufferSize)) > 0)
+                using (Stream reqStream = req.GetRequestStream())
                 {
-                    reqStream.Write(buffer, 0, readSize);
+                    int bufferSize = 1024;
+                    byte[] buffer = new byte[bufferSize];
+                    int readSize = 0;
+                    while ((readSize = fs.Read(buffer, 0, bufferSize)) > 0)
+                    {
+                        reqStream.Write(buffer, 0, readSize);
+                    }
+                    fs.Close();
+                    reqStream.Flush();
+                    reqStream.Close();
                 }
+            }
+            catch (System.Net.WebException)
+            {
                 fs.Close();
-                reqStream.Flush();
-                reqStream.Close();
+                return false;
             }
 
             // サーバからの応答を受け取る。__エラーで落ちる可能性大__
@@ -634,8 +648,17 @@ namespace ZENLANIX.Fleet.SnapChamber
             HttpWebRequest req = (HttpWebRequest)WebRequest.Create(strSrcURI);
             req.Credentials = new NetworkCredential(username, password);
             req.Proxy = CreateWebProxy();
-            // サーバからの応答を受け取る。__エラーで落ちる可能性大__
-            HttpWebResponse res = (HttpWebResponse)req.GetResponse();
+            // サーバからの応答を受け取る。
+            HttpWebResponse res;
+            try
+            {
+                res = (HttpWebResponse)req.GetResponse();
+            }
+            catch (System.Net.WebException e)
+            {
+                Console.WriteLine(e.Message);
+                return false;
+            }
 
             // 書き込み用のファイルを開く
             FileStream fs = new FileStream(dstfile,
