@@ -25,15 +25,15 @@ namespace ZENLANIX.Fleet.Tests
             {
                 Ui.Fill(form, "textBoxUrl", Cimphony.SiteUrl);
                 Ui.Fill(form, "textBoxContract", "demo");
-                Ui.Fill(form, "textBoxUserName", "user2");
-                Ui.Fill(form, "textBoxPassword", "pass2");
+                Ui.Fill(form, "textBoxUserName", "user3");
+                Ui.Fill(form, "textBoxPassword", "p&ss+3%=");
                 Ui.Click(form, "buttonOK");
             }, messages);
             Assert.Empty(messages);
             Assert.Equal(Cimphony.SiteUrl, Configuration.SiteUrl);
             var saved = new Account();
             saved.Load(Configuration.AcountPath);
-            Assert.Equal(new[] { "demo", "user2", "pass2" }, new[] { saved.Contract, saved.UserName, saved.Password });
+            Assert.Equal(new[] { "demo", "user3", "p&ss+3%=" }, new[] { saved.Contract, saved.UserName, saved.Password });
         }
 
         [Theory]

@@ -71,6 +71,10 @@ namespace ZENLANIX.Fleet.Tests
             Assert.Equal(source["FieldData/Field.xml"], files["FieldData/Field.xml"]);
             Assert.False(files.ContainsKey("RouteData/Route.xml"));
             Assert.False(files.ContainsKey("JudanData/judan.txt"));
+
+            // a second download into the same folder overwrites the page folders
+            Assert.True(Ui.Run(() => CimphonyServices.DownloadDataCadRelative(1, cadBoxId, target)));
+            Assert.Equal(files, WorkData.Files(target));
         }
 
         [Fact]
@@ -95,6 +99,59 @@ namespace ZENLANIX.Fleet.Tests
             Assert.False(isError);
             Assert.Equal(data, path);
             Assert.Equal(3, Cimphony.Boxes(2, (uint)MenuId.Civil).Count);
+        }
+
+        [Fact]
+        public void AsyncJobs_LockedByAnotherUser_CallBackWithErrorAndKeepTheLock()
+        {
+            Cimphony.Call("LockConstruction", "constructionId=3", "user2", "pass2");
+            var results = new List<bool>();
+            var done = new ManualResetEvent(false);
+            CompletedCallback callback = (error, cancel, dataPath) => { results.Add(error); done.Set(); };
+            var messages = new List<string>();
+            Ui.Run(() =>
+            {
+                CimphonyServices.UploadDataAsync(3, WorkData.Create(Temp.Folder()), callback);
+                while (!done.WaitOne(50)) Application.DoEvents();
+                done.Reset();
+                CimphonyServices.DownloadDataAsync(3, Temp.Folder(), callback);
+                while (!done.WaitOne(50)) Application.DoEvents();
+            }, messages: messages);
+            Assert.Equal(new[] { true, true }, results);
+            Assert.Equal(2, messages.Count(m => m.Contains("他のユーザーが使用中です")));
+            Assert.Contains("<LockUserName>user2</LockUserName>", Cimphony.Call("GetLockConstruction", "constructionId=3"));
+        }
+
+        [Fact]
+        public void SyncJobs_FailingMidway_ShowTheErrorAndUnlock()
+        {
+            string data = WorkData.Create(Temp.Folder(), "NoThumb");
+            File.Delete(Path.Combine(data, "_THUMB", "Page2.txt"));
+            var messages = new List<string>();
+            Assert.False(Ui.Run(() => CimphonyServices.UploadData(6, data), messages: messages));
+            Assert.Contains("Page2.txt", Assert.Single(messages));
+            Assert.Contains("<LockFlg>False</LockFlg>", Cimphony.Call("GetLockConstruction", "constructionId=6"));
+
+            uploaded.Value.ToString();
+            string target = Temp.Folder();
+            File.WriteAllText(Path.Combine(target, "FieldData"), "a file where the folder goes");
+            messages.Clear();
+            Assert.False(Ui.Run(() => CimphonyServices.DownloadData(1, target), messages: messages));
+            Assert.Single(messages);
+            Assert.Contains("<LockFlg>False</LockFlg>", Cimphony.Call("GetLockConstruction", "constructionId=1"));
+        }
+
+        [Fact]
+        public void Responses_TruncatedXml_EndInXmlStatus()
+        {
+            string file = Path.Combine(Temp.Folder(), "response.xml");
+            File.WriteAllText(file, "<GetObjectFileInfo Version=\"1.0\"><Status>0</Status><ObjectFile><FileId>1</FileId><Name>Pa");
+            var info = new GetObjectFileInfo { ResponseFileName = file };
+            info.GetResponse();
+            Assert.Equal(StatusCode.Xml, info.Status);
+            var list = new GetObjectFileList { ResponseFileName = file };
+            list.GetResponse();
+            Assert.Equal(StatusCode.Xml, list.Status);
         }
 
         [Fact]

@@ -169,6 +169,10 @@ namespace ZENLANIX.Fleet.Cimphony
 			catch(ArgumentException ex) {
 				return;
 			}
+			catch(XmlException) {
+				status = StatusCode.Xml;
+				return;
+			}
 			finally {
 				if(fileStream != null) {
 					fileStream.Close();

@@ -97,6 +97,10 @@ namespace ZENLANIX.Fleet.Forms
             {
                 ErrorMessage.NotSupportedExceptionMessage(ex.Message);
             }
+            catch (IOException ex)
+            {
+                ErrorMessage.CommonMessage(ex.Message);
+            }
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Net;
 using System.Xml.Serialization;
 using System.Security.Cryptography;
 using System.Text;
@@ -38,8 +39,8 @@ namespace ZENLANIX.Fleet.Cimphony
         {
             get
             {
-                //　URL引数の生成
-                return string.Format("customerId={0}&loginId={1}&loginPassword={2}", Contract, UserName, Password);
+                //　URL引数の生成（値はURLエンコード）
+                return string.Format("customerId={0}&loginId={1}&loginPassword={2}", WebUtility.UrlEncode(Contract), WebUtility.UrlEncode(UserName), WebUtility.UrlEncode(Password));
             }
         }
 

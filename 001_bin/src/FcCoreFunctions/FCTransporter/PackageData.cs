@@ -135,6 +135,10 @@ namespace ZENLANIX.Fleet.Cimphony
         /// ダウンロード終了時のコールバック
         /// </summary>
         private CompletedCallback downloadCallback;
+        /// <summary>
+        /// バックグラウンド処理で工事をロックしたか
+        /// </summary>
+        private bool isLocked;
 
         /// <summary>
         /// コンストラクタ
@@ -203,7 +207,16 @@ namespace ZENLANIX.Fleet.Cimphony
                     return false;
                 }
                 //アップロード（処理本体）
-                this.UploadMain();
+                try
+                {
+                    this.UploadMain();
+                }
+                catch
+                {
+                    //施工写真ロック解除
+                    InternalServices.UnLockConstruction(this.ConstructId);
+                    throw;
+                }
                 //施工写真ロック解除
                 if (!InternalServices.UnLockConstruction(this.ConstructId))
                 {
@@ -226,6 +239,11 @@ namespace ZENLANIX.Fleet.Cimphony
                 ErrorMessage.NotSupportedExceptionMessage(ex.Message);
                 return false;
             }
+            catch (IOException ex)
+            {
+                ErrorMessage.CommonMessage(ex.Message);
+                return false;
+            }
         }
 
         /// <summary>
@@ -235,6 +253,7 @@ namespace ZENLANIX.Fleet.Cimphony
         /// <param name="e"></param>
         private void Upload_DoWork(object sender, DoWorkEventArgs e)
         {
+            this.isLocked = false;
             //空き容量チェック
             if (!InternalServices.IsRemainCapacity(this.DataPath))
             {
@@ -250,6 +269,7 @@ namespace ZENLANIX.Fleet.Cimphony
             {
                 return;
             }
+            this.isLocked = true;
             //アップロード（処理本体）
             this.UploadMain(e);
         }
@@ -292,8 +312,8 @@ namespace ZENLANIX.Fleet.Cimphony
             Boolean res = false;
             try
             {
-                //施工写真ロック解除
-                res = InternalServices.UnLockConstruction(this.ConstructId);
+                //施工写真ロック解除（ロックしていなければ失敗）
+                res = this.isLocked && InternalServices.UnLockConstruction(this.ConstructId);
             }
             catch (StatusCodeException ex)
             {
@@ -933,7 +953,16 @@ namespace ZENLANIX.Fleet.Cimphony
                     return false;
                 }
                 //ダウンロード（処理本体）
-                this.DownloadMain();
+                try
+                {
+                    this.DownloadMain();
+                }
+                catch
+                {
+                    //施工写真ロック解除
+                    InternalServices.UnLockConstruction(this.ConstructId);
+                    throw;
+                }
                 //施工写真ロック解除
                 if (!InternalServices.UnLockConstruction(this.ConstructId))
                 {
@@ -956,6 +985,11 @@ namespace ZENLANIX.Fleet.Cimphony
                 ErrorMessage.NotSupportedExceptionMessage(ex.Message);
                 return false;
             }
+            catch (IOException ex)
+            {
+                ErrorMessage.CommonMessage(ex.Message);
+                return false;
+            }
         }
 
         /// <summary>
@@ -965,6 +999,7 @@ namespace ZENLANIX.Fleet.Cimphony
         /// <param name="e"></param>
         private void Download_DoWork(object sender, DoWorkEventArgs e)
         {
+            this.isLocked = false;
             //施工写真情報の存在チェック
             if (InternalServices.IsLockConstruction(this.ConstructId))
             {
@@ -975,6 +1010,7 @@ namespace ZENLANIX.Fleet.Cimphony
             {
                 return;
             }
+            this.isLocked = true;
             //ダウンロード（処理本体）
             this.DownloadMain(e);
         }
@@ -1017,8 +1053,8 @@ namespace ZENLANIX.Fleet.Cimphony
             Boolean res = false;
             try
             {
-                //施工写真ロック解除
-                res = InternalServices.UnLockConstruction(this.ConstructId);
+                //施工写真ロック解除（ロックしていなければ失敗）
+                res = this.isLocked && InternalServices.UnLockConstruction(this.ConstructId);
             }
             catch (StatusCodeException ex)
             {
@@ -1191,7 +1227,21 @@ namespace ZENLANIX.Fleet.Cimphony
                                 string pageNewFolder = String.Format(@"{0}\{1}", Path.Combine(DataPath, DirCadData), pageFolderName);
                                 if (String.Compare(pageFolder, pageNewFolder, true) != 0 && IsInsideFolder(Path.Combine(DataPath, DirCadData), pageFolder))
                                 {
-                                    Directory.Move(pageFolder, pageNewFolder);
+                                    if (Directory.Exists(pageNewFolder))
+                                    {
+                                        //既にあるページフォルダへはファイルを上書き
+                                        foreach (string file in Directory.GetFiles(pageFolder))
+                                        {
+                                            string newFile = Path.Combine(pageNewFolder, Path.GetFileName(file));
+                                            File.Delete(newFile);
+                                            File.Move(file, newFile);
+                                        }
+                                        Directory.Delete(pageFolder);
+                                    }
+                                    else
+                                    {
+                                        Directory.Move(pageFolder, pageNewFolder);
+                                    }
                                 }
 
                             }//end if 0

@@ -130,6 +130,10 @@ namespace ZENLANIX.Fleet.Cimphony
             catch (ArgumentException)
             {
             }
+            catch (XmlException)
+            {
+                status = StatusCode.Xml;
+            }
             finally
             {
                 if (fr != null)
@@ -313,6 +317,10 @@ namespace ZENLANIX.Fleet.Cimphony
             catch (ArgumentException)
             {
             }
+            catch (XmlException)
+            {
+                status = StatusCode.Xml;
+            }
             finally
             {
                 if (fr != null)
@@ -445,6 +453,10 @@ namespace ZENLANIX.Fleet.Cimphony
             catch (ArgumentException)
             {
             }
+            catch (XmlException)
+            {
+                status = StatusCode.Xml;
+            }
             finally
             {
                 if (fr!= null)
@@ -542,6 +554,10 @@ namespace ZENLANIX.Fleet.Cimphony
             }
             catch (ArgumentException)
             {
+            }
+            catch (XmlException)
+            {
+                status = StatusCode.Xml;
             }
             finally
             {
@@ -680,6 +696,10 @@ namespace ZENLANIX.Fleet.Cimphony
             }
             catch (ArgumentException)
             {
+            }
+            catch (XmlException)
+            {
+                status = StatusCode.Xml;
             }
             finally
             {
@@ -847,6 +867,10 @@ namespace ZENLANIX.Fleet.Cimphony
             }
             catch (ArgumentException)
             {
+            }
+            catch (XmlException)
+            {
+                status = StatusCode.Xml;
             }
             finally
             {
@@ -1142,6 +1166,10 @@ namespace ZENLANIX.Fleet.Cimphony
             catch (ArgumentException)
             {
             }
+            catch (XmlException)
+            {
+                status = StatusCode.Xml;
+            }
             finally
             {
                 if (fr != null)
@@ -1350,6 +1378,10 @@ namespace ZENLANIX.Fleet.Cimphony
             }
             catch (ArgumentException)
             {
+            }
+            catch (XmlException)
+            {
+                status = StatusCode.Xml;
             }
             finally
             {
@@ -1619,6 +1651,10 @@ namespace ZENLANIX.Fleet.Cimphony
             catch (ArgumentException)
             {
             }
+            catch (XmlException)
+            {
+                status = StatusCode.Xml;
+            }
             finally
             {
                 if (fr != null)
@@ -1811,6 +1847,10 @@ namespace ZENLANIX.Fleet.Cimphony
             catch (ArgumentException)
             {
             }
+            catch (XmlException)
+            {
+                status = StatusCode.Xml;
+            }
             finally
             {
                 if (fr != null)
@@ -1928,6 +1968,10 @@ namespace ZENLANIX.Fleet.Cimphony
             }
             catch (ArgumentException)
             {
+            }
+            catch (XmlException)
+            {
+                status = StatusCode.Xml;
             }
             finally
             {

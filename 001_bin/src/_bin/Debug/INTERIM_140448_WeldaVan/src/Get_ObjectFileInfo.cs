@@ -98,6 +98,9 @@ namespace ZENLANIX.Fleet.Cimphony
       // XML 書式エラー
       catch (ArgumentException) {
       }
+      catch (XmlException) {
+        status = StatusCode.Xml;
+      }
       finally {
         // ファイルを閉じる
         if (fs != null)

@@ -298,12 +298,14 @@ namespace ZENLANIX.Fleet.Cimphony
       // ファイルを開く
       FileStream fs = null;
       try {
-        fs = new FileStream(fileName, FileMode.Open);
+        fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
         // データ読み込みバッファ
         fs.Read(Data, 0, Size);
       }
       // ファイル アクセス エラー
       catch (IOException) {
+        // 呼び出し元へ例外を通知
+        throw;
       }
       // 引数エラー
       catch (ArgumentException) {
@@ -330,6 +332,8 @@ namespace ZENLANIX.Fleet.Cimphony
       }
       // ファイル アクセス エラー
       catch (IOException) {
+        // 呼び出し元へ例外を通知
+        throw;
       }
       // 引数エラー
       catch (ArgumentException) {
