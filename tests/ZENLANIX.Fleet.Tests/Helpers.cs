@@ -118,6 +118,9 @@ namespace ZENLANIX.Fleet.Tests
                         }));
                     }
                 };
+                // Mono hands a timer started on a thread with no message queue yet to the thread of the next
+                // window activated, a worker's message box among them: DoEvents gives this thread its queue first
+                Application.DoEvents();
                 timer.Start();
                 try
                 {
