@@ -1,4 +1,3 @@
-using System;
 using System.Runtime.InteropServices;
 
 internal static class FleetAdaptorFunctions
@@ -13,7 +12,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -27,7 +26,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -41,7 +40,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -55,7 +54,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -69,7 +68,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -83,7 +82,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -97,7 +96,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -111,7 +110,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -125,7 +124,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -139,7 +138,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -153,7 +152,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -167,7 +166,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -181,7 +180,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -195,7 +194,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -209,7 +208,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -223,7 +222,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -237,7 +236,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -251,7 +250,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -265,7 +264,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -279,7 +278,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -293,7 +292,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -307,7 +306,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -321,7 +320,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -335,7 +334,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -349,7 +348,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -363,7 +362,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -377,7 +376,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -391,7 +390,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -405,7 +404,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -419,7 +418,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -433,7 +432,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -447,7 +446,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -461,7 +460,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -475,7 +474,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -489,7 +488,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -503,7 +502,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -517,7 +516,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -531,7 +530,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -545,7 +544,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -559,7 +558,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -573,7 +572,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -588,7 +587,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -603,7 +602,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -618,7 +617,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -633,7 +632,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -648,7 +647,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -663,7 +662,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -677,7 +676,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -692,7 +691,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -707,7 +706,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -722,7 +721,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 
@@ -737,7 +736,7 @@ internal static class FleetAdaptorFunctions
 		}
 		finally
 		{
-			((IDisposable)fleetAdaptorManager)?.Dispose();
+			fleetAdaptorManager?.Dispose();
 		}
 	}
 }
