@@ -66,7 +66,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)StatusCode.Application;
+            status = StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -117,7 +117,7 @@ namespace ZENLANIX.Fleet.Cimphony
                         else if (reader.LocalName == TagStatus)
                         {
                             status = Read(reader, TagStatus, Status);
-                            if (status != (int)StatusCode.Success)
+                            if (status != StatusCode.Success)
                                 break;
                         }
                         else if (reader.LocalName == TagLinkId) linkIdPrnt = Read(reader, TagLinkId, linkIdPrnt);
@@ -187,7 +187,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)StatusCode.Application;
+            status = StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -256,7 +256,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)StatusCode.Application;
+            status = StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -304,7 +304,7 @@ namespace ZENLANIX.Fleet.Cimphony
                         else if (reader.LocalName == TagStatus)
                         {
                             status = Read(reader, TagStatus, Status);
-                            if (status != (int)StatusCode.Success)
+                            if (status != StatusCode.Success)
                                 break;
                         }
                         else if (reader.LocalName == TagBoxId)     boxId       = Read(reader, TagBoxId,      boxId);
@@ -389,7 +389,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)StatusCode.Application;
+            status = StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -440,7 +440,7 @@ namespace ZENLANIX.Fleet.Cimphony
                         else if (reader.LocalName == TagStatus)
                         {
                             status = Read(reader, TagStatus, Status);
-                            if (status != (int)StatusCode.Success)
+                            if (status != StatusCode.Success)
                                 break;
                         }
                         else if (reader.LocalName == TagLinkId) linkId = Read(reader, TagLinkId, linkId);
@@ -535,7 +535,7 @@ namespace ZENLANIX.Fleet.Cimphony
                             if ((reader.LocalName == TagStatus))
                             {
                                 status = Read(reader, TagStatus, Status);
-                                if (status != (int)StatusCode.Success)
+                                if (status != StatusCode.Success)
                                     break;
                                 continue;
                             }
@@ -632,7 +632,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)StatusCode.Application;
+            status = StatusCode.Application;
             ClearContents(true);
 
             //--- サービスにリクエスト送信
@@ -677,7 +677,7 @@ namespace ZENLANIX.Fleet.Cimphony
                             if ((reader.LocalName == TagStatus))
                             {
                                 status = Read(reader, TagStatus, Status);
-                                if (status != (int)StatusCode.Success)
+                                if (status != StatusCode.Success)
                                        break;
                                 continue;
                             }
@@ -803,7 +803,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)StatusCode.Application;
+            status = StatusCode.Application;
             ClearContents(true);
 
             //--- サービスにリクエスト送信
@@ -848,7 +848,7 @@ namespace ZENLANIX.Fleet.Cimphony
                             if ((reader.LocalName == TagStatus))
                             {
                                 status = Read(reader, TagStatus, Status);
-                                if (status != (int)StatusCode.Success)
+                                if (status != StatusCode.Success)
                                     break;
                                 continue;
                             }
@@ -905,7 +905,7 @@ namespace ZENLANIX.Fleet.Cimphony
                     gofl.BoxId = boxId;
                     gofl.PostRequest();
                     gofl.GetResponse();
-                    if (gofl.Status == (int)StatusCode.Success)
+                    if (gofl.Status == StatusCode.Success)
                         return gofl.ObjectFileList;
                 }
                 return null;
@@ -939,7 +939,7 @@ namespace ZENLANIX.Fleet.Cimphony
                     gbl.MenuId = menuId;
                     gbl.PostRequest();
                     gbl.GetResponse();
-                    if (gbl.Status == (int)StatusCode.Success)
+                    if (gbl.Status == StatusCode.Success)
                     {
                         // ボックスリストから項目数分処理
                         for (int i = 0; i < gbl.BoxList.Count; i++)
@@ -1001,7 +1001,7 @@ namespace ZENLANIX.Fleet.Cimphony
                     gbl.MenuId = menuId;
                     gbl.PostRequest();
                     gbl.GetResponse();
-                    if (gbl.Status == (int)StatusCode.Success)
+                    if (gbl.Status == StatusCode.Success)
                     {
                         // ボックスリストから項目数分処理
                         for (int i = 0; i < gbl.BoxList.Count; i++)
@@ -1104,7 +1104,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)StatusCode.Application;
+            status = StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -1151,7 +1151,7 @@ namespace ZENLANIX.Fleet.Cimphony
                         else if (reader.LocalName == TagStatus)
                         {
                             status = Read(reader, TagStatus, Status);
-                            if (status != (int)StatusCode.Success)
+                            if (status != StatusCode.Success)
                                 break;
                         }
                         else if (reader.LocalName == TagIsLock)   isLock    = Read(reader, TagIsLock,   isLock);
@@ -1285,7 +1285,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)StatusCode.Application;
+            status = StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -1365,7 +1365,7 @@ namespace ZENLANIX.Fleet.Cimphony
                         else if (reader.LocalName == TagStatus)
                         {
                             status = Read(reader, TagStatus, Status);
-                            if (status != (int)StatusCode.Success)
+                            if (status != StatusCode.Success)
                                 break;
                         }
                         else if (reader.LocalName == TagBoxId)     boxId = Read(reader, TagBoxId, boxId);
@@ -1434,7 +1434,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)StatusCode.Application;
+            status = StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -1558,7 +1558,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)StatusCode.Application;
+            status = StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -1638,7 +1638,7 @@ namespace ZENLANIX.Fleet.Cimphony
                         else if (reader.LocalName == TagStatus)
                         {
                             status = Read(reader, TagStatus, Status);
-                            if (status != (int)StatusCode.Success)
+                            if (status != StatusCode.Success)
                                 break;
                         }
                         else if (reader.LocalName == TagConstructId) constructId = Read(reader, TagConstructId, constructId);
@@ -1727,7 +1727,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)StatusCode.Application;
+            status = StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -1799,7 +1799,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)StatusCode.Application;
+            status = StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -1834,7 +1834,7 @@ namespace ZENLANIX.Fleet.Cimphony
                         else if (reader.LocalName == TagStatus)
                         {
                             status = Read(reader, TagStatus, Status);
-                            if (status != (int)StatusCode.Success)
+                            if (status != StatusCode.Success)
                                 break;
                         }
                         else if (reader.LocalName == TagSystemUpdateDate) updateTime = Read(reader, TagSystemUpdateDate, updateTime);
@@ -1908,7 +1908,7 @@ namespace ZENLANIX.Fleet.Cimphony
         public override void PostRequest()
         {
             //--- 初期設定
-            status = (int)StatusCode.Application;
+            status = StatusCode.Application;
             ClearContents(true);
 
             //--- チェック
@@ -1956,7 +1956,7 @@ namespace ZENLANIX.Fleet.Cimphony
                         else if (reader.LocalName == TagStatus)
                         {
                             status = Read(reader, TagStatus, Status);
-                            if (status != (int)StatusCode.Success)
+                            if (status != StatusCode.Success)
                                 break;
                         }
                         else if (reader.LocalName == TagFileId) fileId = Read(reader, TagFileId, fileId);

@@ -110,7 +110,7 @@ namespace ZENLANIX.Fleet.Cimphony
 		/// </summary>
 		override public void PostRequest()
 		{
-			status = -1;
+			status = StatusCode.Application;
 			ClearContents();
 			try {
 				WebClient client = new WebClient();
@@ -142,7 +142,7 @@ namespace ZENLANIX.Fleet.Cimphony
 						}
 						else if(reader.LocalName == Service.TagStatus) {
 							status = Read(reader, Service.TagStatus, status);
-							if(status != (int)StatusCode.Success) {
+							if(status != StatusCode.Success) {
 								return;
 							}
 						}

@@ -78,7 +78,7 @@ namespace ZENLANIX.Fleet.Cimphony
               // レスポンス情報
               if (reader.LocalName == TagStatus) {
                 status = Read(reader, TagStatus, Status);
-                if (status != 0)
+                if (status != StatusCode.Success)
                   break;
               }
               else {

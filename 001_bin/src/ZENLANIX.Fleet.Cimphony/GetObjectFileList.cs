@@ -77,7 +77,7 @@ namespace ZENLANIX.Fleet.Cimphony
     /// </summary>
     public override void PostRequest()
     {
-      status = -1;
+      status = StatusCode.Application;
       // レスポンス情報をクリア
       ClearContents(true);
 
@@ -122,7 +122,7 @@ namespace ZENLANIX.Fleet.Cimphony
               // レスポンス情報
               if (reader.LocalName == TagStatus) {
                 status = Read(reader, TagStatus, Status);
-                if (status != 0)
+                if (status != StatusCode.Success)
                   break;
               }
               else {

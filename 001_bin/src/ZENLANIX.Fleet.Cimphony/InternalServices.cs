@@ -27,7 +27,7 @@ namespace ZENLANIX.Fleet.Cimphony
                 {
                     request.PostRequest();
                     request.GetResponse();
-                    if (request.Status == 0)
+                    if (request.Status == StatusCode.Success)
                     {
                         return (ulong)((long)request.Used + totalSize) < request.Capacity;
                     }
@@ -68,7 +68,7 @@ namespace ZENLANIX.Fleet.Cimphony
                     request.ConstructId = constructId;
                     request.PostRequest();
                     request.GetResponse();
-                    if (request.Status == 0)
+                    if (request.Status == StatusCode.Success)
                     {
                         return true;
                     }
@@ -107,7 +107,7 @@ namespace ZENLANIX.Fleet.Cimphony
                     request.ConstructId = constructId;
                     request.PostRequest();
                     request.GetResponse();
-                    if (request.Status == 0)
+                    if (request.Status == StatusCode.Success)
                     {
                         return true;
                     }
@@ -147,7 +147,7 @@ namespace ZENLANIX.Fleet.Cimphony
                     request.ConstructId = constructId;
                     request.PostRequest();
                     request.GetResponse();
-                    if (request.Status == 0)
+                    if (request.Status == StatusCode.Success)
                     {
                         if (request.IsLock)
                         {

@@ -68,7 +68,7 @@ namespace ZENLANIX.Fleet.Cimphony
     /// </summary>
     public override void PostRequest()
     {
-      status = -1;
+      status = StatusCode.Application;
       // レスポンス情報をクリア
       ClearContents(true);
 
@@ -159,7 +159,7 @@ namespace ZENLANIX.Fleet.Cimphony
               if (reader.LocalName == TagStatus) {
                 status = Read(reader, TagStatus, Status);
                 // エラー発見時の処置
-                if (status != 0)
+                if (status != StatusCode.Success)
                   break;
               }
               else {

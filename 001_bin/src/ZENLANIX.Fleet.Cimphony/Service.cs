@@ -154,7 +154,7 @@ namespace ZENLANIX.Fleet.Cimphony
 		protected Service()
 		{
 			version = Version1;
-			status = (int)StatusCode.Application;
+			status = StatusCode.Application;
 			RequestFileName = null;
 			ResponseFileName = null;
 		}
