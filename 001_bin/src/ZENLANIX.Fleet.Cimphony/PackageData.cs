@@ -645,7 +645,7 @@ namespace ZENLANIX.Fleet.Cimphony
                 objectFile.Extension = Path.GetExtension(file).Substring(1);
                 objectFile.LoadData(file);
 
-                if (fileTypeId == 300)
+                if (fileTypeId == ObjectFile.FileTypeXaAscii)
                 {
                     StreamReader reader = new StreamReader(Path.Combine(Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(Path.GetDirectoryName(filePath))) , "_THUMB"), Path.GetFileNameWithoutExtension(filePath) + ".txt"), Encoding.GetEncoding("shift_jis"));
                     objectFile.Thumb = reader.ReadToEnd();
@@ -759,11 +759,11 @@ namespace ZENLANIX.Fleet.Cimphony
 
                 string file = filePath;
                 
-                uint fileTypeId = 200;
+                uint fileTypeId = ObjectFile.FileTypeDocument;
                 string ext = Path.GetExtension(file);
                 if(IsPictureExt(ext))
                 {
-                    fileTypeId = 100;
+                    fileTypeId = ObjectFile.FileTypePhoto;
                 }
 
                 uint menuId = GetMenuId(fileTypeId);
@@ -1183,7 +1183,7 @@ namespace ZENLANIX.Fleet.Cimphony
                                 {
                                     for (int k = 0; k < boxLinkList.Count; k++)
                                     {
-                                        this.DownloadFiles(this.DataPath, boxLinkList[k].BoxId, dataName, 301);
+                                        this.DownloadFiles(this.DataPath, boxLinkList[k].BoxId, dataName, ObjectFile.FileTypeRaster);
                                     }
                                 }
 
@@ -1214,9 +1214,9 @@ namespace ZENLANIX.Fleet.Cimphony
                                         for (int B = 0; B < fileBoxList.Count; B++)
                                         {
                                             //カメラ画像
-                                            this.DownloadFiles(linkFolderName, fileBoxList[B].BoxId, null, 100);
+                                            this.DownloadFiles(linkFolderName, fileBoxList[B].BoxId, null, ObjectFile.FileTypePhoto);
                                             //カメラ画像アノテ
-                                            this.DownloadFiles(linkFolderName, fileBoxList[B].BoxId, null, 200);
+                                            this.DownloadFiles(linkFolderName, fileBoxList[B].BoxId, null, ObjectFile.FileTypeDocument);
                                         }
                                     }
 
@@ -1605,11 +1605,11 @@ namespace ZENLANIX.Fleet.Cimphony
 
             switch (fileTypeId)
             {
-                case 200:
+                case ObjectFile.FileTypeDocument:
                     val = ((uint)MenuId.ConstructDocument);
                     break;
-                case 100:
-                case 301:
+                case ObjectFile.FileTypePhoto:
+                case ObjectFile.FileTypeRaster:
                     val = ((uint)MenuId.ConstructPhoto);
                     break;
             }
@@ -1629,62 +1629,62 @@ namespace ZENLANIX.Fleet.Cimphony
             string extension = Path.GetExtension(file);
             if (String.Compare(filename, "Field", true) == 0)
             {
-                fileType = 307;
+                fileType = ObjectFile.FileTypeTs2;
             }
             else if (String.Compare(filename, "FieldV4", true) == 0)
             {
-                fileType = 308;
+                fileType = ObjectFile.FileTypeTs4;
             }
             else if (String.Compare(filename, "FieldOpt", true) == 0)
             {
-                fileType = 309;
+                fileType = ObjectFile.FileTypeTsAssist;
             }
             else if (String.Compare(filename, "Route", true) == 0)
             {
-                fileType = 306;
+                fileType = ObjectFile.FileTypeRoute;
             }
             else if (String.Compare(filename, "DmMaster", true) == 0)
             {
-                fileType = 303;
+                fileType = ObjectFile.FileTypeDmMaster;
             }
             else if (String.Compare(filename, "Coord", true) == 0)
             {
-                fileType = 304;
+                fileType = ObjectFile.FileTypeCoord;
             }
             else if (String.Compare(filename, "WorkDataInfo", true) == 0)
             {
-                fileType = 302;
+                fileType = ObjectFile.FileTypeWork;
             }
             else if (String.Compare(filename, "SceneOption", true) == 0)
             {
-                fileType = 302;
+                fileType = ObjectFile.FileTypeWork;
             }
             else if (file.Contains(DirCadData))
             {
                 if (String.Compare(extension, ".xml", true) == 0)
                 {
-                    fileType = 300;
+                    fileType = ObjectFile.FileTypeXaAscii;
                 }
                 else if (IsPictureExt(extension))
                 {
-                    fileType = 301;
+                    fileType = ObjectFile.FileTypeRaster;
                 }
                 else
                 {
-                    fileType = 200;
+                    fileType = ObjectFile.FileTypeDocument;
                 }
             }
             else if (file.Contains(DirJudanData))
             {
-                fileType = 402;
+                fileType = ObjectFile.FileTypeVertiSurvey;
             }
             else if (file.Contains(DirOudanData))
             {
-                fileType = 401;
+                fileType = ObjectFile.FileTypeCrossSurvey;
             }
             else if (file.Contains(DirCivilOhData))
             {
-                fileType = 403;
+                fileType = ObjectFile.FileTypeSimpleOhdan;
             }
             return fileType;
         }
@@ -1698,32 +1698,32 @@ namespace ZENLANIX.Fleet.Cimphony
         {
             switch (fileTypeId)
             {
-                case 307:
-                case 308:
-                case 309:
+                case ObjectFile.FileTypeTs2:
+                case ObjectFile.FileTypeTs4:
+                case ObjectFile.FileTypeTsAssist:
                     return DirFieldData;
-                case 306:
+                case ObjectFile.FileTypeRoute:
                     return DirRouteData;
-                case 100:
-                case 101:
-                case 200:
-                case 300:
-                case 301:
-                case 302:
-                case 303:
-                case 304:
+                case ObjectFile.FileTypePhoto:
+                case ObjectFile.FileTypePhotoCad:
+                case ObjectFile.FileTypeDocument:
+                case ObjectFile.FileTypeXaAscii:
+                case ObjectFile.FileTypeRaster:
+                case ObjectFile.FileTypeWork:
+                case ObjectFile.FileTypeDmMaster:
+                case ObjectFile.FileTypeCoord:
                     return DirCadData;
-                case 400:
-                case 402:
+                case ObjectFile.FileTypeSurvey:
+                case ObjectFile.FileTypeVertiSurvey:
                     return DirJudanData;
-                case 305:
-                case 401:
+                case ObjectFile.FileTypeCross:
+                case ObjectFile.FileTypeCrossSurvey:
                     return DirOudanData;
-                case 403:
+                case ObjectFile.FileTypeSimpleOhdan:
                     return DirCivilOhData;
-                case 700:
-                case 800:
-                case 801:
+                case ObjectFile.FileTypeStructure:
+                case ObjectFile.FileTypePile:
+                case ObjectFile.FileTypeIntersect:
                     return null;
             }
             return null;
