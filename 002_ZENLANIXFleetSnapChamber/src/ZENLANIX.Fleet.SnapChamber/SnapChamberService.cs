@@ -38,14 +38,14 @@ namespace ZENLANIX.Fleet.SnapChamber
                 return false;
             }
 
-            string roodUri = SiteUserRoot(type);
+            string rootUri = SiteUserRoot(type);
             if (string.IsNullOrEmpty(dstSubFolder) == false)
             {
-                roodUri = roodUri + "/" + dstSubFolder;
+                rootUri = rootUri + "/" + dstSubFolder;
             }
             List<string> folders = new List<string>();
             if (GetFoldersAndFiles(
-                roodUri,
+                rootUri,
                 Configuration.Account.UserName,
                 Configuration.Account.Password,
                 folders,
@@ -79,14 +79,14 @@ namespace ZENLANIX.Fleet.SnapChamber
                 return false;
             }
 
-            string roodUri = SiteUserRoot(type);
+            string rootUri = SiteUserRoot(type);
             if (string.IsNullOrEmpty(dstSubFolder) == false)
             {
-                roodUri = roodUri + "/" + dstSubFolder;
+                rootUri = rootUri + "/" + dstSubFolder;
             }
             List<string> folders = new List<string>();
             if (GetFoldersAndFiles(
-                roodUri,
+                rootUri,
                 Configuration.Account.UserName,
                 Configuration.Account.Password,
                 folders,
@@ -220,19 +220,19 @@ namespace ZENLANIX.Fleet.SnapChamber
             foreach (FileInfo file in dir.GetFiles())
             {
                 // ロード
-                string strSrcURI = SiteUserRoot(type);
+                string strDstURI = SiteUserRoot(type);
                 if (string.IsNullOrEmpty(dstSubFolder) == false)
                 {
-                    strSrcURI = strSrcURI + dstSubFolder + "/";
+                    strDstURI = strDstURI + dstSubFolder + "/";
                 }
                 string srcName = file.Name;
                 if ((type == 1) && IsExistFiles(type, "", srcName))
                 {
                     ChangeFile(type, dstSubFolder, ref srcName);
                 }
-                strSrcURI = strSrcURI + "/" + srcName;
+                strDstURI = strDstURI + "/" + srcName;
 
-                if (Upload(strSrcURI, Configuration.Account.UserName, Configuration.Account.Password, file.FullName) == false)
+                if (Upload(strDstURI, Configuration.Account.UserName, Configuration.Account.Password, file.FullName) == false)
                 {
                     return false;
                 }
@@ -290,13 +290,13 @@ namespace ZENLANIX.Fleet.SnapChamber
                 return false;
             }
 
-            string roodUri = SiteUserRoot(-1);
+            string rootUri = SiteUserRoot(-1);
             if (string.IsNullOrEmpty(srcSubFolder) == false)
             {
-                roodUri = roodUri + srcSubFolder + "/";
+                rootUri = rootUri + srcSubFolder + "/";
             }
             if (GetFoldersAndFiles(
-                roodUri,
+                rootUri,
                 Configuration.Account.UserName,
                 Configuration.Account.Password,
                 files,
@@ -414,10 +414,10 @@ namespace ZENLANIX.Fleet.SnapChamber
             foreach (var eachFile in srcFileNames)
             {
                 string srcUri = strSrcURI + eachFile;
-                string dsttUri = strDstFile + eachFile;
+                string dstfile = strDstFile + eachFile;
 
                 if (Download(srcUri,
-                        Configuration.Account.UserName, Configuration.Account.Password, dsttUri) == false)
+                        Configuration.Account.UserName, Configuration.Account.Password, dstfile) == false)
                 {
                     return 0;
                 }
@@ -436,7 +436,7 @@ namespace ZENLANIX.Fleet.SnapChamber
         /// <returns>true:成功　false:失敗</returns>
         private static bool GetFoldersAndFiles(string strSrcURI, string username, string password, List<string> infos, bool forFolder)
         {
-            bool resultCount = false;
+            bool result = false;
             try
             {
                 // HTTPリクエスト作成
@@ -502,7 +502,7 @@ namespace ZENLANIX.Fleet.SnapChamber
                     }
                 }
 
-                resultCount = (xmlNodeList.Count == 0) ? false : true;
+                result = (xmlNodeList.Count == 0) ? false : true;
 
                 StringComparer comparer = StringComparer.OrdinalIgnoreCase;
                 infos.Sort(comparer);
@@ -532,7 +532,7 @@ namespace ZENLANIX.Fleet.SnapChamber
             {
                 System.Console.WriteLine(ex.Message);
             }
-            return resultCount;
+            return result;
         }
 
         #region フォルダ名保存先定義
@@ -586,10 +586,10 @@ namespace ZENLANIX.Fleet.SnapChamber
 
         }
 
-        private static bool Upload(string strSrcURI, string username, string password, string srcfile)
+        private static bool Upload(string strDstURI, string username, string password, string srcfile)
         {
             System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
-            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(strSrcURI);
+            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(strDstURI);
             req.Credentials = new NetworkCredential(username, password);
             req.Proxy = CreateWebProxy();
             req.Method = "PUT";
@@ -680,13 +680,13 @@ namespace ZENLANIX.Fleet.SnapChamber
                 fs.Close();
             }
 
-            bool isSussesUpload = false;
+            bool isSuccessDownload = false;
             try
             {
                 Console.WriteLine("SCレスポンスコード：" + res.StatusCode);
                 if (res.StatusCode == HttpStatusCode.OK)
                 {
-                    isSussesUpload = true;
+                    isSuccessDownload = true;
                 }
 
                 res.Close();
@@ -700,7 +700,7 @@ namespace ZENLANIX.Fleet.SnapChamber
                 Console.WriteLine(e2.Message);
             }
 
-            return isSussesUpload;
+            return isSuccessDownload;
         }
         private static IWebProxy CreateWebProxy()
         {
