@@ -28,6 +28,7 @@ namespace ZENLANIX.Fleet.SnapChamber
                 setting.StartPosition = FormStartPosition.CenterScreen;
             }
             setting.ShowDialog();
+            setting.Dispose();
         }
 
         private static bool ChangeFile(int type, string dstSubFolder, ref string srcFileName)
@@ -64,7 +65,7 @@ namespace ZENLANIX.Fleet.SnapChamber
                     //ファイル名指定。
                     //※ コマンドの仕様で「ファイル名称＋連番数値 」を指定する。
                     srcFileName = string.Format("{0}－{1}{2}", srcBaseName, index++, srcExtensionName);
-                    i = 0;
+                    i = -1;
                     continue;
                 }
             }
@@ -226,7 +227,7 @@ namespace ZENLANIX.Fleet.SnapChamber
                     strDstURI = strDstURI + dstSubFolder + "/";
                 }
                 string srcName = file.Name;
-                if ((type == 1) && IsExistFiles(type, "", srcName))
+                if ((type == 1) && IsExistFiles(type, dstSubFolder, srcName))
                 {
                     ChangeFile(type, dstSubFolder, ref srcName);
                 }
@@ -478,9 +479,11 @@ namespace ZENLANIX.Fleet.SnapChamber
                 }
                 catch (System.NotSupportedException)
                 {
+                    throw;
                 }
                 catch (System.Net.WebException)
                 {
+                    throw;
                 }
 
                 xmlNodeList = doc.GetElementsByTagName("D:displayname");
@@ -661,10 +664,9 @@ namespace ZENLANIX.Fleet.SnapChamber
             }
 
             // 書き込み用のファイルを開く
-            FileStream fs = new FileStream(dstfile,
+            using (FileStream fs = new FileStream(dstfile,
                 FileMode.Create,
-                FileAccess.Write);
-
+                FileAccess.Write))
             // ファイルにデータを書き込む
             using (Stream resStream = res.GetResponseStream())
             {
