@@ -347,7 +347,7 @@ namespace CimphonyServer
 
         private static uint UInt(System.Collections.Specialized.NameValueCollection query, string name)
         {
-            // the client may repeat a parameter (GetBoxListByLinkId adds constructionId twice): the first counts
+            // a repeated parameter: the first value counts
             string[] values = query.GetValues(name);
             uint value;
             return values != null && uint.TryParse(values[0], out value) ? value : 0;

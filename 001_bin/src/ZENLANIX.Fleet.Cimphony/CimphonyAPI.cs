@@ -738,9 +738,6 @@ namespace ZENLANIX.Fleet.Cimphony
         {
             string url = base.GetServiceUrl();
 
-            if (constructId != 0)
-                url = string.Format("{0}&constructionId={1}", url, constructId);
-
             if (linkId != null)
                 url = string.Format("{0}&linkId={1}", url, linkId);
 
@@ -954,6 +951,7 @@ namespace ZENLANIX.Fleet.Cimphony
                                     {
                                         // 一致した場合は、リストに保存する
                                         boxlist.Add(gbl.BoxList[i]);
+                                        break;
                                     }
                                 }
                             }
@@ -1308,9 +1306,11 @@ namespace ZENLANIX.Fleet.Cimphony
             }
             catch (IOException)
             {
+                return;
             }
             catch (ArgumentException)
             {
+                return;
             }
             finally
             {
@@ -1463,9 +1463,11 @@ namespace ZENLANIX.Fleet.Cimphony
             }
             catch (IOException)
             {
+                return;
             }
             catch (ArgumentException)
             {
+                return;
             }
             finally
             {
@@ -1582,9 +1584,11 @@ namespace ZENLANIX.Fleet.Cimphony
             }
             catch (IOException)
             {
+                return;
             }
             catch (ArgumentException)
             {
+                return;
             }
             finally
             {

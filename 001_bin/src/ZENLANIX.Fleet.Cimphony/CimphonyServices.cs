@@ -38,6 +38,7 @@ namespace ZENLANIX.Fleet.Cimphony
         {
             var login = new CheckLoginForm();
             login.ShowDialog();
+            login.Dispose();
         }
 
         /// <summary>
@@ -56,6 +57,7 @@ namespace ZENLANIX.Fleet.Cimphony
                 isEdit = selectForm.Construction.IsEdit;
                 isRefer = selectForm.Construction.IsRefer;
             }
+            selectForm.Dispose();
 
             return constructId;
         }
@@ -78,6 +80,7 @@ namespace ZENLANIX.Fleet.Cimphony
             {
                 dataId = selectForm.Box.BoxId;
             }
+            selectForm.Dispose();
 
             return dataId;
         }

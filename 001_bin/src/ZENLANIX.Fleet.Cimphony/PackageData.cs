@@ -443,7 +443,7 @@ namespace ZENLANIX.Fleet.Cimphony
                         Dictionary<String, Guid> idMap = new Dictionary<String, Guid>();
                         Guid boxIdPageGuid = new Guid();
                         this.Read_AsciiXml(Path.Combine(pathCadPageV, nameCadPage + ".Xml"), idMap, ref boxIdPageGuid);
-                        if (!string.IsNullOrEmpty(boxIdPageGuid.ToString()))
+                        if (boxIdPageGuid != Guid.Empty)
                         {
                             boxParamCadPage.BoxLinkId = boxIdPageGuid.ToString();
                         }

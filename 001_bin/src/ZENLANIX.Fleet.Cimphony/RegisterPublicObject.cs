@@ -99,9 +99,11 @@ namespace ZENLANIX.Fleet.Cimphony
       }
       // ファイル アクセス エラー
       catch (IOException) {
+        return;
       }
       // XML 書式エラー
       catch (ArgumentException) {
+        return;
       }
       finally {
         // ファイルを閉じる
