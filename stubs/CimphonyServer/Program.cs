@@ -347,10 +347,8 @@ namespace CimphonyServer
 
         private static uint UInt(System.Collections.Specialized.NameValueCollection query, string name)
         {
-            // a repeated parameter: the first value counts
-            string[] values = query.GetValues(name);
             uint value;
-            return values != null && uint.TryParse(values[0], out value) ? value : 0;
+            return uint.TryParse(query[name], out value) ? value : 0;
         }
 
         /// <summary>
